@@ -523,10 +523,7 @@ namespace SecureMagDemo
             RespToUsb(sendBuf, sendBuf.Length);
             // After an interface-mode change the HID session is closed and the UI returns to the
             // unopened state. The device must be reopened from the list.
-            this.groupBox2.Enabled = false;
-            this.groupBox5.Enabled = false;
-            SetButtonSafe("OpenDevice");
-            myHid.CloseDevice();
+            btn_Refresh_Click(sender, e);
         }
 
         private void btn_UsbKb_Click(object sender, EventArgs e)
@@ -537,10 +534,7 @@ namespace SecureMagDemo
             sendBuf[2] = 0x01;
             sendBuf[3] = 0x30;
             RespToUsb(sendBuf, sendBuf.Length);
-            this.groupBox2.Enabled = false;
-            this.groupBox5.Enabled = false;
-            SetButtonSafe("OpenDevice");
-            myHid.CloseDevice();
+            btn_Refresh_Click(sender, e);
 
         }
 
@@ -552,10 +546,7 @@ namespace SecureMagDemo
             sendBuf[2] = 0x01;
             sendBuf[3] = 0x32;
             RespToUsb(sendBuf, sendBuf.Length);
-            this.groupBox2.Enabled = false;
-            this.groupBox5.Enabled = false;
-            SetButtonSafe("OpenDevice");
-            myHid.CloseDevice();
+            btn_Refresh_Click(sender, e);
         }
 
         private void btn_Clear_Click(object sender, EventArgs e)
