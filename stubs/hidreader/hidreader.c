@@ -6,7 +6,8 @@
  * - it lists one device, and opens only that path;
  * - each command frame written as feature reports is checked (STX/ETX or SI/SO, XOR over all bytes
  *   before it) and answered on the next feature reads, in the same framing: ACK for a good frame of a
- *   command it knows (with a version text for Read FW, 52 22), NAK otherwise; each answer is read once;
+ *   command it knows (with a version text for Read FW, 52 22), NAK otherwise; each answer is read once,
+ *   and what is left unread when the device is closed is gone;
  * - each line of track text written to the named pipe that READER_SWIPE_PIPE names is a swipe, sent
  *   as one input report. Closing the handle ends a pending read.
  * Built into one library, reached as libkernel32.so, libhid.so and libsetupapi.so (see Makefile).
@@ -146,6 +147,10 @@ HANDLE CreateFileA(const char *name, DWORD access, DWORD share, void *security, 
     if (strcmp(name, device_path) != 0)
         return h;
     pthread_mutex_lock(&lock);
+    for (i = 0; i < HANDLES && !opened[i]; i++)
+        ;
+    if (i == HANDLES) /* a new session: what the last one left unread is gone */
+        answers_length = frame_length = 0;
     i = slot(NULL);
     if (i >= 0)
         h = (HANDLE)(opened[i] = ++last_handle);
@@ -219,31 +224,36 @@ BOOL HidD_GetFeature(HANDLE h, unsigned char *report, DWORD length)
     return 1;
 }
 
-/* Waits for a line on the swipe pipe and hands it on as one input report. */
+/* Waits for a line on the swipe pipe and hands it on as one input report, while the handle is open. */
 BOOL ReadFile(HANDLE h, unsigned char *report, DWORD length, DWORD *bytes_read, void *overlapped)
 {
     static int pipe_fd = -1;
     static char line[INPUT_LENGTH];
     static size_t line_length;
     const char *path = getenv("READER_SWIPE_PIPE");
-    char *end;
+    BOOL done = 0;
     if (length != INPUT_LENGTH)
         return 0;
+    pthread_mutex_lock(&lock);
     if (pipe_fd < 0 && path) {
         mkfifo(path, 0666);
         /* Opened for writing too, so that the pipe never reports its writers gone. */
         pipe_fd = open(path, O_RDWR | O_NONBLOCK);
     }
-    while (is_open(h)) {
+    pthread_mutex_unlock(&lock);
+    while (!done && is_open(h)) {
         struct pollfd wait = { pipe_fd, POLLIN, 0 };
-        if (poll(&wait, 1, 100) > 0 && line_length < sizeof line) {
+        int ready = poll(&wait, 1, 100) > 0;
+        char *end;
+        pthread_mutex_lock(&lock);
+        if (ready && line_length < sizeof line) {
             ssize_t got = read(pipe_fd, line + line_length, sizeof line - line_length);
             line_length += got > 0 ? got : 0;
         }
         end = memchr(line, '\n', line_length);
         if (!end && line_length == sizeof line)
             end = line + line_length - 1;
-        if (end) {
+        if (end && slot(h) >= 0) {
             size_t text = end - line < length - 6 ? end - line : length - 6;
             memset(report, 0, length);
             report[1] = 4 + text;
@@ -252,8 +262,9 @@ BOOL ReadFile(HANDLE h, unsigned char *report, DWORD length, DWORD *bytes_read, 
             line_length -= end + 1 - line;
             memmove(line, end + 1, line_length);
             *bytes_read = length;
-            return 1;
+            done = 1;
         }
+        pthread_mutex_unlock(&lock);
     }
-    return 0;
+    return done;
 }
