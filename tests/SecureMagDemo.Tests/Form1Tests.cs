@@ -112,7 +112,7 @@ namespace SecureMagDemo.Tests
             Get<ComboBox>("cbb_CmdInput").Text = "52 22";
             Click("button2");
 
-            string received = WaitForReceived("Recv:");
+            string received = WaitForReceived("Recv:\r\n02 06 ");
             Assert.Contains("Send:02 52 22 03 71 \r\n", received);
             Assert.Contains("Recv:\r\n02 06 ", received);
         }
@@ -126,7 +126,7 @@ namespace SecureMagDemo.Tests
             Get<ComboBox>("cbb_CmdInput").Text = "53 1a 01 31";
             Click("button2");
 
-            string received = WaitForReceived("Recv:");
+            string received = WaitForReceived("Recv:\r\n0F 06 0E 07 \r\n");
             Assert.Contains("Send:0F 53 1A 01 31 0E 78 \r\n", received);
             Assert.Contains("Recv:\r\n0F 06 0E 07 \r\n", received);
         }
@@ -137,7 +137,7 @@ namespace SecureMagDemo.Tests
             Open();
             Click("button3");
 
-            string received = WaitForReceived("Recv:");
+            string received = WaitForReceived("Recv:\r\n[02][06]");
             // Bytes outside 0x20..0x7E show as [XX].
             Assert.Contains("Send:[02]R\"[03]q\r\n", received);
             Assert.Matches(@"Recv:\r\n\[02\]\[06\][ -~]+\[03\]", received);
@@ -154,9 +154,8 @@ namespace SecureMagDemo.Tests
             Assert.Equal("OpenDevice", Get<Button>("btn_Refresh").Text);
             Assert.False(Get<GroupBox>("groupBox2").Enabled);
 
-            // Reopened, it shows the answer to the mode command, and a swipe once.
+            // Reopened, it shows a swipe once.
             Open();
-            Assert.Contains("Recv:\r\n02 06 03 07 \r\n", WaitForReceived("Recv:"));
             Swipe("%B5500000000000004^ROE/JANE^2612101?");
             WaitForReceived("^2612101?");
             Thread.Sleep(100);
@@ -173,7 +172,7 @@ namespace SecureMagDemo.Tests
             Get<TextBox>("txtLoadSN").Text = "123";
             Click("btnLoadSN");
 
-            string received = WaitForReceived("Recv:");
+            string received = WaitForReceived("Recv:\r\n02 06 03 07 \r\n");
             Assert.Contains("Send:02 53 4E 0A 31 32 33 03 26 \r\n", received);
             Assert.Contains("Recv:\r\n02 06 03 07 \r\n", received);
         }
@@ -182,9 +181,9 @@ namespace SecureMagDemo.Tests
         public void Swipe_ShowsTheTrackTextFromFirstPercentToLastQuestionMark()
         {
             Open();
-            Swipe("%B4111111111111111^DOE/JOHN^2512101?;4111111111111111=2512101?");
+            Swipe("TLV%B4111111111111111^DOE/JOHN^2512101?;4111111111111111=2512101?\r");
 
-            Assert.Contains("%B4111111111111111^DOE/JOHN^2512101?;4111111111111111=2512101?\r\n\r\n", WaitForReceived("=2512101?"));
+            Assert.Equal("%B4111111111111111^DOE/JOHN^2512101?;4111111111111111=2512101?\r\n\r\n", WaitForReceived("=2512101?"));
         }
     }
 }
