@@ -377,13 +377,18 @@ namespace SecureMagDemo
         private void device_dataReceived(byte[] data)
         {
             // Expects at least 4 bytes. The slice runs from the first '%' to the last '?'
-            // inclusive. Without a '%' IndexOf returns -1 and Substring throws.
+            // inclusive. A card with no track 1 starts at the first ';'; with neither, the slice
+            // starts at the beginning, and with no '?' after its start it runs to the end.
             byte[] tracksdata = new byte[data.Length - 4];
             Array.Copy(data, 4, tracksdata, 0, data.Length - 4);
             string tString = Encoding.ASCII.GetString(tracksdata);
             int i = tString.IndexOf('%');
+            if (i < 0)
+            {
+                i = Math.Max(tString.IndexOf(';'), 0);
+            }
             int j = tString.LastIndexOf('?') + 1;
-            string szResponse = tString.Substring(i, j - i)+"\r\n\r\n";
+            string szResponse = tString.Substring(i, (j > i ? j : tString.Length) - i)+"\r\n\r\n";
             SetRecvBoxSafe(szResponse);
         }
 

@@ -178,12 +178,17 @@ namespace SecureMagDemo.Tests
         }
 
         [Fact]
-        public void Swipe_ShowsTheTrackTextFromFirstPercentToLastQuestionMark()
+        public void Swipe_ShowsTheTrackTextFromFirstStartSentinelToLastQuestionMark()
         {
             Open();
             Swipe("TLV%B4111111111111111^DOE/JOHN^2512101?;4111111111111111=2512101?\r");
 
-            Assert.Equal("%B4111111111111111^DOE/JOHN^2512101?;4111111111111111=2512101?\r\n\r\n", WaitForReceived("=2512101?"));
+            string firstCard = "%B4111111111111111^DOE/JOHN^2512101?;4111111111111111=2512101?\r\n\r\n";
+            Assert.Equal(firstCard, WaitForReceived("=2512101?"));
+
+            // A card with no track 1 starts at track 2's sentinel.
+            Swipe("TLV;5500000000000004=2612101?\r");
+            Assert.Equal(firstCard + ";5500000000000004=2612101?\r\n\r\n", WaitForReceived("=2612101?"));
         }
     }
 }
