@@ -30,7 +30,7 @@ namespace SecureMagDemo
         private Hid myHid = new Hid();
         private SerialPort comport;
 
-        private Thread t;
+        private Thread readFeatureThread;
         public Form1()
         {
             InitializeComponent();
@@ -193,18 +193,18 @@ namespace SecureMagDemo
             // each read, so stale bytes are not shown again.
             while (true)
             {
-                int m_count;
-                Byte[] datas = Hid.ReadFeature(out m_count);
-                if (m_count > 0)
+                int count;
+                Byte[] datas = Hid.ReadFeature(out count);
+                if (count > 0)
                 {
                     SetRecvBoxSafe("\r\nRecv:\r\n");
                     if (checkBox_Output.Checked)
                     {
-                        PrintHexBuff(datas, 0, m_count);
+                        PrintHexBuff(datas, 0, count);
                     }
                     else
                     {
-                        PrintAscAndBcd(datas, 0, m_count);
+                        PrintAscAndBcd(datas, 0, count);
                     }
 
                 }
@@ -279,9 +279,9 @@ namespace SecureMagDemo
                         myHid.dataReceived += new Hid.dataReceivedEvent(device_dataReceived);
 
                         //Start the thread which Read Feature
-                        t = new Thread(this.ReadFeature);
-                        t.IsBackground = true;
-                        t.Start();
+                        readFeatureThread = new Thread(this.ReadFeature);
+                        readFeatureThread.IsBackground = true;
+                        readFeatureThread.Start();
 
                     }
                     else
@@ -303,9 +303,9 @@ namespace SecureMagDemo
                 {
                     comport.Dispose();
                 }
-                if (t != null)
+                if (readFeatureThread != null)
                 {
-                    t.Abort();
+                    readFeatureThread.Abort();
                 }
 
 
@@ -394,34 +394,34 @@ namespace SecureMagDemo
 
         public void RefreshDevice()
         {
-            List<string> temp = new List<string>();
+            List<string> hidPaths = new List<string>();
             //Get Hid Device
-            myHid.GetHidDeviceList(ref temp);
+            myHid.GetHidDeviceList(ref hidPaths);
             this.cbb_devlist.Text = "";
             //Get Vcom Device
-            string[] tt = System.IO.Ports.SerialPort.GetPortNames();
-            for (int i = 0; i < tt.Count(); i++)
+            string[] portNames = System.IO.Ports.SerialPort.GetPortNames();
+            for (int i = 0; i < portNames.Count(); i++)
             {
-                cbb_devlist.Items.Add(tt[i]);
+                cbb_devlist.Items.Add(portNames[i]);
                 this.btn_Refresh.Enabled = true;
                 cbb_devlist.SelectedIndex = 0;
             }
 
             //Pick out the supported HID devices
-            for (int i = 0; i < temp.Count; i++)
+            for (int i = 0; i < hidPaths.Count; i++)
             {
-                if (temp[i].Contains("0acd"))
+                if (hidPaths[i].Contains("0acd"))
                 {
-                    cbb_devlist.Items.Add(temp[i]);
+                    cbb_devlist.Items.Add(hidPaths[i]);
                     this.btn_Refresh.Enabled = true;
                     cbb_devlist.SelectedIndex = 0;
                     return;
                 }
                 else//VID_6352&PID_FC8E.ref  _class_guid_00000028#8
                 {
-                    if ((temp[i].Contains("6352")))
+                    if ((hidPaths[i].Contains("6352")))
                     {
-                        cbb_devlist.Items.Add(temp[i]);
+                        cbb_devlist.Items.Add(hidPaths[i]);
                         this.btn_Refresh.Enabled = true;
                         cbb_devlist.SelectedIndex = 0;
                         return;
