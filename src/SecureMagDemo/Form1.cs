@@ -55,20 +55,20 @@ namespace SecureMagDemo
 
         public void SetButtonSafe(string text)
         {
-            if (this.btn_Refresh.InvokeRequired)
+            if (this.btn_OpenClose.InvokeRequired)
             {
                 SetButtonSafeCallback d = new SetButtonSafeCallback(SetButtonSafe);
                 this.Invoke(d, new object[] { text });
             }
             else
             {
-                this.btn_Refresh.Text = text;
+                this.btn_OpenClose.Text = text;
             }
         }
 
         public string GetButton()
         {
-            return this.btn_Refresh.Text;
+            return this.btn_OpenClose.Text;
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace SecureMagDemo
             }
         }
 
-        private void btn_Refresh_Click(object sender, EventArgs e)
+        private void btn_OpenClose_Click(object sender, EventArgs e)
         {
             // The button caption doubles as the open/closed state. Changing its text breaks this
             // test.
@@ -350,7 +350,7 @@ namespace SecureMagDemo
         private delegate void SetRecvBoxSafeCallback(string text);
         private delegate void SetButtonSafeCallback(string text);
 
-        private void button2_Click(object sender, EventArgs e)
+        private void btn_Send_Click(object sender, EventArgs e)
         {
             string inputData = cbb_CmdInput.Text;
             if (inputData.Length == 0)
@@ -403,7 +403,7 @@ namespace SecureMagDemo
             for (int i = 0; i < portNames.Count(); i++)
             {
                 cbb_devlist.Items.Add(portNames[i]);
-                this.btn_Refresh.Enabled = true;
+                this.btn_OpenClose.Enabled = true;
                 cbb_devlist.SelectedIndex = 0;
             }
 
@@ -413,7 +413,7 @@ namespace SecureMagDemo
                 if (hidPaths[i].Contains("0acd"))
                 {
                     cbb_devlist.Items.Add(hidPaths[i]);
-                    this.btn_Refresh.Enabled = true;
+                    this.btn_OpenClose.Enabled = true;
                     cbb_devlist.SelectedIndex = 0;
                     return;
                 }
@@ -422,7 +422,7 @@ namespace SecureMagDemo
                     if ((hidPaths[i].Contains("6352")))
                     {
                         cbb_devlist.Items.Add(hidPaths[i]);
-                        this.btn_Refresh.Enabled = true;
+                        this.btn_OpenClose.Enabled = true;
                         cbb_devlist.SelectedIndex = 0;
                         return;
                     }
@@ -449,7 +449,7 @@ namespace SecureMagDemo
             RespToUsb(sendBuf, sendBuf.Length);
         }
 
-        private void button3_Click(object sender, EventArgs e)
+        private void btn_ReadFW_Click(object sender, EventArgs e)
         {
             System.Byte[] sendBuf = new System.Byte[2];
             sendBuf[0] = READCOMMAND;//Column.COMMAND
@@ -528,7 +528,7 @@ namespace SecureMagDemo
             RespToUsb(sendBuf, sendBuf.Length);
             // After an interface-mode change the HID session is closed and the UI returns to the
             // unopened state. The device must be reopened from the list.
-            btn_Refresh_Click(sender, e);
+            btn_OpenClose_Click(sender, e);
         }
 
         private void btn_UsbKb_Click(object sender, EventArgs e)
@@ -539,7 +539,7 @@ namespace SecureMagDemo
             sendBuf[2] = 0x01;
             sendBuf[3] = 0x30;
             RespToUsb(sendBuf, sendBuf.Length);
-            btn_Refresh_Click(sender, e);
+            btn_OpenClose_Click(sender, e);
 
         }
 
@@ -551,7 +551,7 @@ namespace SecureMagDemo
             sendBuf[2] = 0x01;
             sendBuf[3] = 0x32;
             RespToUsb(sendBuf, sendBuf.Length);
-            btn_Refresh_Click(sender, e);
+            btn_OpenClose_Click(sender, e);
         }
 
         private void btn_Clear_Click(object sender, EventArgs e)

@@ -30,7 +30,7 @@ namespace SecureMagDemo
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Form1));
             this.btn_Clear = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
+            this.btn_Send = new System.Windows.Forms.Button();
             this.groupBox2 = new System.Windows.Forms.GroupBox();
             this.txtLoadSN = new System.Windows.Forms.TextBox();
             this.label3 = new System.Windows.Forms.Label();
@@ -38,8 +38,8 @@ namespace SecureMagDemo
             this.btn_UsbVCOM = new System.Windows.Forms.Button();
             this.btn_UsbKb = new System.Windows.Forms.Button();
             this.btn_UsbHid = new System.Windows.Forms.Button();
-            this.button3 = new System.Windows.Forms.Button();
-            this.btn_Refresh = new System.Windows.Forms.Button();
+            this.btn_ReadFW = new System.Windows.Forms.Button();
+            this.btn_OpenClose = new System.Windows.Forms.Button();
             this.groupBox4 = new System.Windows.Forms.GroupBox();
             this.cbb_devlist = new System.Windows.Forms.ComboBox();
             this.groupBox5 = new System.Windows.Forms.GroupBox();
@@ -67,15 +67,15 @@ namespace SecureMagDemo
             this.btn_Clear.UseVisualStyleBackColor = true;
             this.btn_Clear.Click += new System.EventHandler(this.btn_Clear_Click);
             // 
-            // button2
+            // btn_Send
             // 
-            this.button2.Location = new System.Drawing.Point(325, 71);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(85, 28);
-            this.button2.TabIndex = 5;
-            this.button2.Text = "Send";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new System.EventHandler(this.button2_Click);
+            this.btn_Send.Location = new System.Drawing.Point(325, 71);
+            this.btn_Send.Name = "btn_Send";
+            this.btn_Send.Size = new System.Drawing.Size(85, 28);
+            this.btn_Send.TabIndex = 5;
+            this.btn_Send.Text = "Send";
+            this.btn_Send.UseVisualStyleBackColor = true;
+            this.btn_Send.Click += new System.EventHandler(this.btn_Send_Click);
             // 
             // groupBox2
             // 
@@ -85,7 +85,7 @@ namespace SecureMagDemo
             this.groupBox2.Controls.Add(this.btn_UsbVCOM);
             this.groupBox2.Controls.Add(this.btn_UsbKb);
             this.groupBox2.Controls.Add(this.btn_UsbHid);
-            this.groupBox2.Controls.Add(this.button3);
+            this.groupBox2.Controls.Add(this.btn_ReadFW);
             this.groupBox2.Location = new System.Drawing.Point(15, 65);
             this.groupBox2.Name = "groupBox2";
             this.groupBox2.Size = new System.Drawing.Size(355, 94);
@@ -149,30 +149,30 @@ namespace SecureMagDemo
             this.btn_UsbHid.UseVisualStyleBackColor = true;
             this.btn_UsbHid.Click += new System.EventHandler(this.btn_UsbHid_Click);
             // 
-            // button3
+            // btn_ReadFW
             // 
-            this.button3.Location = new System.Drawing.Point(264, 21);
-            this.button3.Name = "button3";
-            this.button3.Size = new System.Drawing.Size(79, 25);
-            this.button3.TabIndex = 0;
-            this.button3.Text = "Read FW";
-            this.button3.UseVisualStyleBackColor = true;
-            this.button3.Click += new System.EventHandler(this.button3_Click);
+            this.btn_ReadFW.Location = new System.Drawing.Point(264, 21);
+            this.btn_ReadFW.Name = "btn_ReadFW";
+            this.btn_ReadFW.Size = new System.Drawing.Size(79, 25);
+            this.btn_ReadFW.TabIndex = 0;
+            this.btn_ReadFW.Text = "Read FW";
+            this.btn_ReadFW.UseVisualStyleBackColor = true;
+            this.btn_ReadFW.Click += new System.EventHandler(this.btn_ReadFW_Click);
             // 
-            // btn_Refresh
+            // btn_OpenClose
             // 
-            this.btn_Refresh.Location = new System.Drawing.Point(267, 12);
-            this.btn_Refresh.Name = "btn_Refresh";
-            this.btn_Refresh.Size = new System.Drawing.Size(75, 25);
-            this.btn_Refresh.TabIndex = 10;
-            this.btn_Refresh.Text = "OpenDevice";
-            this.btn_Refresh.UseVisualStyleBackColor = true;
-            this.btn_Refresh.Click += new System.EventHandler(this.btn_Refresh_Click);
+            this.btn_OpenClose.Location = new System.Drawing.Point(267, 12);
+            this.btn_OpenClose.Name = "btn_OpenClose";
+            this.btn_OpenClose.Size = new System.Drawing.Size(75, 25);
+            this.btn_OpenClose.TabIndex = 10;
+            this.btn_OpenClose.Text = "OpenDevice";
+            this.btn_OpenClose.UseVisualStyleBackColor = true;
+            this.btn_OpenClose.Click += new System.EventHandler(this.btn_OpenClose_Click);
             // 
             // groupBox4
             // 
             this.groupBox4.Controls.Add(this.cbb_devlist);
-            this.groupBox4.Controls.Add(this.btn_Refresh);
+            this.groupBox4.Controls.Add(this.btn_OpenClose);
             this.groupBox4.Location = new System.Drawing.Point(12, 12);
             this.groupBox4.Name = "groupBox4";
             this.groupBox4.Size = new System.Drawing.Size(358, 47);
@@ -196,7 +196,7 @@ namespace SecureMagDemo
             this.groupBox5.Controls.Add(this.rbtnSTX);
             this.groupBox5.Controls.Add(this.checkBox_Output);
             this.groupBox5.Controls.Add(this.label2);
-            this.groupBox5.Controls.Add(this.button2);
+            this.groupBox5.Controls.Add(this.btn_Send);
             this.groupBox5.Controls.Add(this.btn_Clear);
             this.groupBox5.Controls.Add(this.label1);
             this.groupBox5.Controls.Add(this.cbb_CmdInput);
@@ -313,13 +313,13 @@ namespace SecureMagDemo
         #endregion
 
         private System.Windows.Forms.Button btn_Clear;
-        private System.Windows.Forms.Button button2;
+        private System.Windows.Forms.Button btn_Send;
         private System.Windows.Forms.GroupBox groupBox2;
         private System.Windows.Forms.Button btn_UsbVCOM;
         private System.Windows.Forms.Button btn_UsbKb;
         private System.Windows.Forms.Button btn_UsbHid;
-        private System.Windows.Forms.Button button3;
-        private System.Windows.Forms.Button btn_Refresh;
+        private System.Windows.Forms.Button btn_ReadFW;
+        private System.Windows.Forms.Button btn_OpenClose;
         private System.Windows.Forms.GroupBox groupBox4;
         private System.Windows.Forms.ComboBox cbb_devlist;
         private System.Windows.Forms.GroupBox groupBox5;

@@ -28,9 +28,9 @@ namespace SecureMagDemo.Tests
 
         public void Dispose()
         {
-            if (Get<Button>("btn_Refresh").Text == "CloseDevice")
+            if (Get<Button>("btn_OpenClose").Text == "CloseDevice")
             {
-                Click("btn_Refresh");
+                Click("btn_OpenClose");
             }
             form.Close();
         }
@@ -70,7 +70,7 @@ namespace SecureMagDemo.Tests
             devices.DroppedDown = true;
             devices.DroppedDown = false;
             devices.SelectedItem = devices.Items.Cast<string>().Single(d => d.Contains("0acd"));
-            Click("btn_Refresh");
+            Click("btn_OpenClose");
         }
 
         private void Swipe(string line)
@@ -95,12 +95,12 @@ namespace SecureMagDemo.Tests
         public void OpenAndClose_EnableThenDisableTheGroups()
         {
             Open();
-            Assert.Equal("CloseDevice", Get<Button>("btn_Refresh").Text);
+            Assert.Equal("CloseDevice", Get<Button>("btn_OpenClose").Text);
             Assert.True(Get<GroupBox>("groupBox2").Enabled);
             Assert.True(Get<GroupBox>("groupBox5").Enabled);
 
-            Click("btn_Refresh");
-            Assert.Equal("OpenDevice", Get<Button>("btn_Refresh").Text);
+            Click("btn_OpenClose");
+            Assert.Equal("OpenDevice", Get<Button>("btn_OpenClose").Text);
             Assert.False(Get<GroupBox>("groupBox5").Enabled);
         }
 
@@ -110,7 +110,7 @@ namespace SecureMagDemo.Tests
             Open();
             Get<CheckBox>("checkBox_Output").Checked = true;
             Get<ComboBox>("cbb_CmdInput").Text = "52 22";
-            Click("button2");
+            Click("btn_Send");
 
             string received = WaitForReceived("Recv:\r\n02 06 ");
             Assert.Contains("Send:02 52 22 03 71 \r\n", received);
@@ -124,7 +124,7 @@ namespace SecureMagDemo.Tests
             Get<CheckBox>("checkBox_Output").Checked = true;
             Get<RadioButton>("rbtnSI").Checked = true;
             Get<ComboBox>("cbb_CmdInput").Text = "53 1a 01 31";
-            Click("button2");
+            Click("btn_Send");
 
             string received = WaitForReceived("Recv:\r\n0F 06 0E 07 \r\n");
             Assert.Contains("Send:0F 53 1A 01 31 0E 78 \r\n", received);
@@ -135,7 +135,7 @@ namespace SecureMagDemo.Tests
         public void ReadFW_ShowsTheVersionAnswerInTheTextView()
         {
             Open();
-            Click("button3");
+            Click("btn_ReadFW");
 
             string received = WaitForReceived("Recv:\r\n[02][06]");
             // Bytes outside 0x20..0x7E show as [XX].
@@ -151,7 +151,7 @@ namespace SecureMagDemo.Tests
             Click("btn_UsbHid");
 
             Assert.Contains("Send:02 53 23 01 31 03 41 \r\n", Get<TextBox>("tx_ReceiveData").Text);
-            Assert.Equal("OpenDevice", Get<Button>("btn_Refresh").Text);
+            Assert.Equal("OpenDevice", Get<Button>("btn_OpenClose").Text);
             Assert.False(Get<GroupBox>("groupBox2").Enabled);
 
             // Reopened, it shows a swipe once.
